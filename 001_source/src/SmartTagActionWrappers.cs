@@ -1,7 +1,7 @@
 using System;
 using Microsoft.Win32;
 using Microsoft.Office.Interop.SmartTag;
-using OZSmartTagTokenCOMLib;
+using OZSmartTagToken;
 
 namespace Microsoft.Samples.Office.DORTATOR.Actions
 {

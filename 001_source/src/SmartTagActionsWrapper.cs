@@ -4,7 +4,7 @@ using System.Collections.Specialized;
 using System.Data;
 using Microsoft.Win32;
 using Microsoft.Office.Interop.SmartTag;
-using OZSmartTagTokenCOMLib;
+using OZSmartTagToken;
 using System.Runtime.InteropServices;
 
 namespace Microsoft.Samples.Office.DORTATOR.Actions

@@ -672,6 +672,8 @@ namespace Microsoft.Samples.Office.RecognizeTester
                 resps.Add(r);
             }
 
+            r = null;
+
             // Call Recognize2
             try
             {

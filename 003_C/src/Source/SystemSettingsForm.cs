@@ -388,7 +388,7 @@ namespace Microsoft.Samples.Office.STExplorer
 
 			try
 			{
-				MSTDSL.Settings.SystemSettings systemSettings = (MSTDSL.Settings.SystemSettings)CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.SystemSettings");
+				DORTATOR.Settings.SystemSettings systemSettings = (DORTATOR.Settings.SystemSettings)CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.SystemSettings");
 				this.txtSmartTagColor.Tag = this.txtSmartTagColor.Text = systemSettings.SmartTagUnderlineColor.ToString();
 				this.txtCheckForSmartTagActions.Tag = this.txtCheckForSmartTagActions.Text = systemSettings.CheckForNewActionsAt;
 				this.txtCheckForSmartTagsAt.Tag = this.txtCheckForSmartTagsAt.Text = systemSettings.CheckForNewSmartTagsAt;
@@ -416,7 +416,7 @@ namespace Microsoft.Samples.Office.STExplorer
 
 			try
 			{
-				excelSettings = (MSTDSL.Settings.ExcelSettings)CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.ExcelSettings");
+				excelSettings = (DORTATOR.Settings.ExcelSettings)CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.ExcelSettings");
 				this.chkExcelLabelData.Tag = this.chkExcelLabelData.Checked = excelSettings.LabelDataWithSmartTags;
 				this.fraExcelSettings.Enabled = true;
 			}
@@ -446,7 +446,7 @@ namespace Microsoft.Samples.Office.STExplorer
 
 			try
 			{
-				wordSettings = (MSTDSL.Settings.WordSettings)CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.WordSettings");
+				wordSettings = (DORTATOR.Settings.WordSettings)CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.WordSettings");
 				this.chkEnableActionCheckbox.Tag = this.chkEnableActionCheckbox.Checked = wordSettings.ActionCheckboxEnabled;
 				this.chkEnableRecognizerCheckbox.Tag = this.chkEnableRecognizerCheckbox.Checked = wordSettings.RecognizerCheckboxEnabled;
 				this.chkEmbedSmartTags.Tag = this.chkEmbedSmartTags.Checked = wordSettings.EmbedSmartTags ;
@@ -544,7 +544,7 @@ namespace Microsoft.Samples.Office.STExplorer
 
 				try
 				{
-					systemSettings = (SystemSettings)CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.SystemSettings");
+					systemSettings = (SystemSettings)CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.SystemSettings");
 					systemSettings.CheckForNewActionsAt = this.txtCheckForSmartTagActions.Text;
 					systemSettings.CheckForNewSmartTagsAt = this.txtCheckForSmartTagsAt.Text;
 					try
@@ -579,7 +579,7 @@ namespace Microsoft.Samples.Office.STExplorer
 			{
 				try
 				{
-					excelSettings = (MSTDSL.Settings.ExcelSettings)CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.ExcelSettings");
+					excelSettings = (DORTATOR.Settings.ExcelSettings)CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.ExcelSettings");
 					excelSettings.LabelDataWithSmartTags = this.chkExcelLabelData.Checked;
 				}
 				catch ( ObjectCreationException objectCreateException )
@@ -610,7 +610,7 @@ namespace Microsoft.Samples.Office.STExplorer
 			{
 				try
 				{
-					wordSettings = (MSTDSL.Settings.WordSettings) CreateSettingsObject("Microsoft.Samples.Office.MSTDSL.Settings.WordSettings");
+					wordSettings = (DORTATOR.Settings.WordSettings) CreateSettingsObject("Microsoft.Samples.Office.DORTATOR.Settings.WordSettings");
 					wordSettings.ActionCheckboxEnabled = this.chkEnableActionCheckbox.Checked;
 					wordSettings.RecognizerCheckboxEnabled = this.chkEnableRecognizerCheckbox.Checked;
 					wordSettings.EmailOptionsEmbedSmartTags = this.chkEmbedSmartTagsInEmail.Checked;

@@ -306,7 +306,9 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 
 			SmartTagRecognizerSite site = new SmartTagRecognizerSite();
 			loadedRecog.Recognize(inputText,type,_localeID,(ISmartTagRecognizerSite) site);			
-			return site.Responses;
+			RecognizerResponses rr = site.Responses;
+			rr.RecognizerName=ToString();
+			return rr;
 		}
 
         
