@@ -61,7 +61,7 @@ namespace Microsoft.Samples.Office.DORTATOR.IBF
 
 	public class IBFEntryPoints : MarshalByRefObject
 	{
-		protected Hashtable _items = new Hashtable();
+		protected Hashtable _items = new Hashtable(StringComparer.OrdinalIgnoreCase);
 		
 		public IBFEntryPoints(XmlDocument ibfConfig) 
 		{
