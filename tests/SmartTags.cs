@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using Microsoft.Office.Interop.SmartTag;
 using Microsoft.Win32;
 using Xunit;
@@ -135,6 +137,19 @@ namespace Tests
             File.WriteAllText(path, text);
             _createdFiles.Add(path);
             return path;
+        }
+
+        protected static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Calls a form's event handler as its control would.
+        /// </summary>
+        protected static void Raise(Form form, string handler, EventArgs e)
+        {
+            form.GetType().GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, e });
         }
 
         public virtual void Dispose()
