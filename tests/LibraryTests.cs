@@ -85,7 +85,7 @@ namespace Tests
             Assert.False(byClsid.IsLoaded);
             Assert.Equal("COM", byClsid.LibraryType);
             Assert.Equal("COM", Property(byClsid, "Library type"));
-            Assert.StartsWith("Unable to create the COM object", Property(byClsid, "Load error"));
+            Assert.StartsWith("Unable to load the COM object", Property(byClsid, "Load error"));
             Assert.Throws<NotLoadedException>(() => byClsid.SupportsISmartTagRecognizer2);
 
             Assert.Equal("COM", byProgID.LibraryType);

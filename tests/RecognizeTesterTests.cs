@@ -56,7 +56,8 @@ namespace Tests
                 form.Show();
                 Field<TextBox>(form, "txtTextToRecognize").Text = "kept text";
                 Field<ComboBox>(form, "cmbTextPassedType").SelectedIndex = 1;
-                Field<CheckedListBox>(form, "lstRecognizers").SetItemChecked(0, true);
+                CheckedListBox recognizers = Field<CheckedListBox>(form, "lstRecognizers");
+                recognizers.SetItemChecked(recognizers.Items.IndexOf("Company recognizer"), true);
                 Field<Panel>(form, "panelRecognizers").Width = 300;
                 Field<Panel>(form, "panelResults").Height = 150;
                 form.Close();

@@ -250,51 +250,47 @@ namespace Microsoft.Samples.Office.DORTATOR
 		#region loading
 		protected void LoadManagedObject(RegistryKey key)
 		{
-			_objectIdentifier = GetNameFromFullRegistryPath(key);
 			_assemblyFileName = (string)key.GetValue("Filename", string.Empty);
-			try
+			LoadObjectOfType(key, "managed library", delegate
 			{
 				// Registry names are case-insensitive, and Mono gives them back lower-cased.
-				Type type = Assembly.LoadFrom(_assemblyFileName).GetType(_objectIdentifier, true, true);
-				_loadedObject = Activator.CreateInstance(type);
-			}
-			catch (Exception e)
-			{
-				_loadError = "Unable to load the managed library: " + e.Message;
-			}
-			FindSmartDocSolution();
+				return Assembly.LoadFrom(_assemblyFileName).GetType(_objectIdentifier, true, true);
+			});
 		}
 
 		protected void LoadCOMObject(RegistryKey key)
 		{
-			_objectIdentifier = GetNameFromFullRegistryPath(key);
-			try
+			LoadObjectOfType(key, "COM object", delegate
 			{
-				Type type = ClsidForm.IsMatch(_objectIdentifier)
-					? Type.GetTypeFromCLSID(new Guid(_objectIdentifier), true)
-					: Type.GetTypeFromProgID(_objectIdentifier, true);
-				_loadedObject = Activator.CreateInstance(type);
-			}
-			catch (Exception e)
-			{
-				_loadError = "Unable to create the COM object: " + e.Message;
-			}
-			FindSmartDocSolution();
+				if (ClsidForm.IsMatch(_objectIdentifier))
+					return Type.GetTypeFromCLSID(new Guid(_objectIdentifier), true);
+				return Type.GetTypeFromProgID(_objectIdentifier, true);
+			});
 		}
 
 		protected void LoadIBFObject(RegistryKey key)
 		{
+			LoadObjectOfType(key, "Information Bridge library", delegate
+			{
+				IBFEntryPoint entryPoint = GetIBFEntryPoint(_objectIdentifier);
+				_assemblyFileName = Path.Combine(entryPoint.Location, entryPoint.Asssembly);
+				return Assembly.LoadFrom(_assemblyFileName).GetType(entryPoint.Type, true);
+			});
+		}
+
+		/// <summary>
+		/// Creates the type that findType gives for the library the key names; a failure is kept in _loadError.
+		/// </summary>
+		private void LoadObjectOfType(RegistryKey key, string libraryKind, Func<Type> findType)
+		{
 			_objectIdentifier = GetNameFromFullRegistryPath(key);
-			IBFEntryPoint entryPoint = GetIBFEntryPoint(_objectIdentifier);
 			try
 			{
-				_assemblyFileName = Path.Combine(entryPoint.Location, entryPoint.Asssembly);
-				Type type = Assembly.LoadFrom(_assemblyFileName).GetType(entryPoint.Type, true);
-				_loadedObject = Activator.CreateInstance(type);
+				_loadedObject = Activator.CreateInstance(findType());
 			}
 			catch (Exception e)
 			{
-				_loadError = "Unable to load the Information Bridge library: " + e.Message;
+				_loadError = "Unable to load the " + libraryKind + ": " + e.Message;
 			}
 			FindSmartDocSolution();
 		}

@@ -26,7 +26,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
             // 
             this.lblProduct.Location = new Point(16, 16);
             this.lblProduct.Size = new Size(264, 40);
-            this.lblProduct.Text = "Smart Tag Recognize Tester\nVersion " + Application.ProductVersion;
+            this.lblProduct.Text = "Smart Tag Recognize Tester\nVersion " + typeof(AboutForm).Assembly.GetName().Version;
             // 
             // cmdOK
             // 

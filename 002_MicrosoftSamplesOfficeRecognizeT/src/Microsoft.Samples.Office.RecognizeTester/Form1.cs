@@ -704,6 +704,8 @@ namespace Microsoft.Samples.Office.RecognizeTester
             DataGridTableStyle dts = new DataGridTableStyle();
             dts.MappingName = "responses";
             gridResponses.TableStyles.Add(dts);
+            // Mono's DataGrid throws when it loses the focus before it has results: start in the text instead.
+            ActiveControl = txtTextToRecognize;
 
             try
             {
