@@ -178,13 +178,7 @@ namespace Microsoft.Samples.Office.DORTATOR
 				return false;
 
 			string id = GetNameFromFullRegistryPath(key);
-			if (ClsidForm.IsMatch(id))
-				return true;
-
-			using (RegistryKey progIDKey = Registry.ClassesRoot.OpenSubKey(id + @"\CLSID"))
-			{
-				return progIDKey != null;
-			}
+			return ClsidForm.IsMatch(id) || GetClsidOfProgID(id) != null;
 		}
 
 		/// <summary>
@@ -200,21 +194,25 @@ namespace Microsoft.Samples.Office.DORTATOR
 		/// </summary>
 		protected string GetCOMFilePath(string id)
 		{
-			string clsid = id;
-			if (!ClsidForm.IsMatch(id))
-			{
-				using (RegistryKey progIDKey = Registry.ClassesRoot.OpenSubKey(id + @"\CLSID"))
-				{
-					if (progIDKey == null)
-						return string.Empty;
-					clsid = (string)progIDKey.GetValue(string.Empty, string.Empty);
-				}
-			}
+			string clsid = ClsidForm.IsMatch(id) ? id : GetClsidOfProgID(id);
+			if (clsid == null)
+				return string.Empty;
 
 			string path = GetCOMServerPath(clsid, "InprocServer32");
 			if (path.Length == 0)
 				path = GetCOMServerPath(clsid, "LocalServer32");
 			return path;
+		}
+
+		/// <summary>
+		/// The CLSID that a ProgID registered under HKEY_CLASSES_ROOT names, else null.
+		/// </summary>
+		private static string GetClsidOfProgID(string progID)
+		{
+			using (RegistryKey progIDKey = Registry.ClassesRoot.OpenSubKey(progID + @"\CLSID"))
+			{
+				return progIDKey == null ? null : (string)progIDKey.GetValue(string.Empty, string.Empty);
+			}
 		}
 
 		private static string GetCOMServerPath(string clsid, string serverKind)
