@@ -49,6 +49,24 @@ namespace Tests
         }
 
         [Fact]
+        public void SelectAllAndDeSelectAllCheckEveryRecognizer()
+        {
+            RegisterManaged(Registry.CurrentUser, "Recognizers", typeof(PlainRecognizer));
+            using (RecognizeTester form = new RecognizeTester())
+            {
+                form.Show();
+                CheckedListBox recognizers = Field<CheckedListBox>(form, "lstRecognizers");
+
+                Raise(form, "lstRecognizers_SelectAll", System.EventArgs.Empty);
+                Assert.Equal(new object[] { "Company recognizer", "Plain recognizer" }, recognizers.CheckedItems.Cast<object>().OrderBy(item => item.ToString()));
+
+                Raise(form, "lstRecognizers_DeSelectAll", System.EventArgs.Empty);
+                Assert.Empty(recognizers.CheckedItems);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void NextStartRestoresTheSettings()
         {
             using (RecognizeTester form = new RecognizeTester())

@@ -704,8 +704,8 @@ namespace Microsoft.Samples.Office.RecognizeTester
             DataGridTableStyle dts = new DataGridTableStyle();
             dts.MappingName = "responses";
             gridResponses.TableStyles.Add(dts);
-            // Mono's DataGrid throws when it loses the focus before it has results: start in the text instead.
-            ActiveControl = txtTextToRecognize;
+            // Mono's DataGrid throws when it gets or loses the focus with no rows: it stays disabled until it has some.
+            gridResponses.Enabled = false;
 
             try
             {
@@ -776,7 +776,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
 
         private void lstRecognizers_DeSelectAll(object sender, System.EventArgs e)
         {
-            foreach (int idx in lstRecognizers.CheckedIndices)
+            foreach (int idx in new ArrayList(lstRecognizers.CheckedIndices))
             {
                 lstRecognizers.SetItemChecked(idx, false);
             }
@@ -848,6 +848,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
                             if (ds != null)
                             {
                                 this.gridResponses.SetDataBinding(ds.Tables[0], string.Empty);
+                                this.gridResponses.Enabled = ds.Tables[0].Rows.Count > 0;
                                 this.BestFitColumns(gridResponses);
                             }
 
