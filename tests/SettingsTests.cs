@@ -19,10 +19,11 @@ namespace Tests
         [Fact]
         public void SystemSettingsKeepUpdateAddressesAndUnderlineColor()
         {
-            Registry.CurrentUser.CreateSubKey(SmartTagRoot).Close();
+            Registry.CurrentUser.DeleteSubKeyTree(SmartTagRoot, false);
             CreateKey(Registry.CurrentUser, @"Software\Microsoft\Shared Tools\Proofing Tools").Close();
             SystemSettings settings = new SystemSettings();
             Assert.Equal(0xC600C6, settings.SmartTagUnderlineColor);
+            Assert.Equal(string.Empty, settings.CheckForNewSmartTagsAt);
 
             settings.CheckForNewSmartTagsAt = "http://localhost/tags";
             settings.CheckForNewActionsAt = "http://localhost/actions";
@@ -99,6 +100,9 @@ namespace Tests
                 status[i].AppStatus = ApplicationStatus.Disabled;
 
             Assert.Equal("All Applications Disabled", status.GetEnabledApplicationNames());
+            status.SaveStatus();
+            using (RegistryKey key = CreateKey(Registry.CurrentUser, @"Software\Tests\NoSuchKey"))
+                Assert.Equal(status.Count, key.ValueCount);
             Assert.Throws<InvalidOperationException>(() => status[0].IsDirty = true);
             Assert.Throws<ArgumentException>(() => status[status.Count]);
             Assert.Throws<InvalidOperationException>(() => new AppStatusCollection(@"HKEY_USERS\Software\Tests"));

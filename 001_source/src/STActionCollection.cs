@@ -59,6 +59,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Actions
             {
                 RegistryKey key = parentKey.OpenSubKey(keyName);
                 Action act = ActionFactory.GetAction(key);
+                key.Close();
 
                 // Check for actions existences in HKLM and HKCU
                 Action tmp = null;

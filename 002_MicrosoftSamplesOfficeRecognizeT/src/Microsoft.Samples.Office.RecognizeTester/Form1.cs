@@ -585,25 +585,25 @@ namespace Microsoft.Samples.Office.RecognizeTester
             SizeF measureSize;
             string cellText;
 
-            g = Graphics.FromHwnd(grid.Handle);
-            StringFormat format = new StringFormat(StringFormat.GenericTypographic);
-
-            for (int row = 0; row < rowCount; row++)
+            using (g = Graphics.FromHwnd(grid.Handle))
+            using (StringFormat format = new StringFormat(StringFormat.GenericTypographic))
             {
-                cellText = grid[row, col].ToString();
-                if (cellText.Length != 0)
+                for (int row = 0; row < rowCount; row++)
                 {
-                    // Must be of type SizeF (note the lack of 's') or the measureable width of a string
-                    // will be lost when it is being passed in as an argument
-                    measureSize = g.MeasureString(cellText, grid.Font);
-                    if (measureSize.Width > maxSize)
+                    cellText = grid[row, col].ToString();
+                    if (cellText.Length != 0)
                     {
-                        maxSize = measureSize.Width;
+                        // Must be of type SizeF (note the lack of 's') or the measureable width of a string
+                        // will be lost when it is being passed in as an argument
+                        measureSize = g.MeasureString(cellText, grid.Font);
+                        if (measureSize.Width > maxSize)
+                        {
+                            maxSize = measureSize.Width;
+                        }
                     }
                 }
             }
 
-            g.Dispose();
             grid.TableStyles[tableStyleName].GridColumnStyles[col].Width = (int)maxSize + 8;
         }
 

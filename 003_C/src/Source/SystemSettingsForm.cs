@@ -665,15 +665,17 @@ namespace Microsoft.Samples.Office.STExplorer
 		{
 			try
 			{
-				System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog();
-				int oldcolor = int.Parse(this.txtSmartTagColor.Text);
-				colorDialog.Color = System.Drawing.Color.FromArgb(oldcolor);
-				colorDialog.ShowDialog(this);
-				if (colorDialog.Color.ToArgb() != oldcolor )
+				using (System.Windows.Forms.ColorDialog colorDialog = new System.Windows.Forms.ColorDialog())
 				{
-					int numcolor = colorDialog.Color.R<<16 | colorDialog.Color.G<<8 | colorDialog.Color.B;
-					string newcolor = numcolor.ToString();
-					this.txtSmartTagColor.Text = newcolor;
+					int oldcolor = int.Parse(this.txtSmartTagColor.Text);
+					colorDialog.Color = System.Drawing.Color.FromArgb(oldcolor);
+					colorDialog.ShowDialog(this);
+					if (colorDialog.Color.ToArgb() != oldcolor )
+					{
+						int numcolor = colorDialog.Color.R<<16 | colorDialog.Color.G<<8 | colorDialog.Color.B;
+						string newcolor = numcolor.ToString();
+						this.txtSmartTagColor.Text = newcolor;
+					}
 				}
 			}
 			catch(Exception err)

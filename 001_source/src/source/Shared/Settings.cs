@@ -199,11 +199,12 @@ namespace Microsoft.Samples.Office.DORTATOR
 			_regKeyName = keyText;
 
 			// Retrieve the save key from the registry.
-			RegistryKey saveKey = GetSaveKey();
+			RegistryKey saveKey = GetSaveKey(false);
 			if (saveKey != null)
 			{
 				// Build the item collection with the application statuses.
 				BuildStatusStrings(saveKey);
+				saveKey.Close();
 			}
 		}
 
@@ -311,8 +312,9 @@ namespace Microsoft.Samples.Office.DORTATOR
 		/// <summary>
 		/// Build the registry key string from the original specified key text.
 		/// </summary>
+		/// <param name="create">bool, true to create the key when it does not exist yet.</param>
 		/// <returns>RegistryKey, {type} reference to the open registry key.</returns>
-		protected RegistryKey GetSaveKey()
+		protected RegistryKey GetSaveKey(bool create)
 		{
 			// Verify that the registry key has been specified.
 			if (_regKeyName.Length == 0)
@@ -326,9 +328,9 @@ namespace Microsoft.Samples.Office.DORTATOR
 			switch (parsedKey[0])
 			{
 				case "HKEY_CURRENT_USER" :
-					return Registry.CurrentUser.OpenSubKey(sKeyName, true);
+					return create ? Registry.CurrentUser.CreateSubKey(sKeyName) : Registry.CurrentUser.OpenSubKey(sKeyName, true);
 				case "HKEY_LOCAL_MACHINE" :
-					return Registry.LocalMachine.OpenSubKey(sKeyName, true);
+					return create ? Registry.LocalMachine.CreateSubKey(sKeyName) : Registry.LocalMachine.OpenSubKey(sKeyName, true);
 				default :
 					throw new System.InvalidOperationException("Unable to determine how to open the specified registry key: " + _regKeyName);
 			}
@@ -340,7 +342,7 @@ namespace Microsoft.Samples.Office.DORTATOR
 		public void SaveStatus()
 		{
 			// Build the key for saving off the status information.
-			using (RegistryKey saveKey = GetSaveKey())
+			using (RegistryKey saveKey = GetSaveKey(true))
 			{
 				// Iterate the status items and save off any items that are different than what was
 				// originally retrieved.

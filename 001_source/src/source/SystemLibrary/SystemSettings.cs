@@ -50,6 +50,10 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 				try
 				{
 					rk = Registry.CurrentUser.OpenSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT, false);
+					if (rk == null)
+					{
+						return String.Empty;
+					}
 					string title = (string)(rk.GetValue("CheckForNewSmartTags", String.Empty));
 					return title;
 				}
@@ -63,7 +67,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 			}
 			set
 			{
-				RegistryKey rk = Registry.CurrentUser.OpenSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT, true);
+				RegistryKey rk = Registry.CurrentUser.CreateSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT);
 				try
 				{
 					if (value.Length == 0)
@@ -96,6 +100,10 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 				try
 				{
 					rk = Registry.CurrentUser.OpenSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT, false);
+					if (rk == null)
+					{
+						return String.Empty;
+					}
 					string title = (string)(rk.GetValue("CheckForNewActions", String.Empty));
 					return title;
 				}
@@ -109,7 +117,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 			}
 			set
 			{
-				RegistryKey rk = Registry.CurrentUser.OpenSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT, true);
+				RegistryKey rk = Registry.CurrentUser.CreateSubKey(SystemSettings.SMARTTAGREGISTRYPATH_ROOT);
 				try
 				{
 					if (value.Length == 0)
@@ -142,7 +150,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 		{
 			get
 			{
-				RegistryKey regKey;
+				RegistryKey regKey = null;
 				int color;
 				try
 				{
@@ -160,6 +168,13 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 				{
 					// Return the default color.
 					return 0xC600C6;
+				}
+				finally
+				{
+					if (regKey != null)
+					{
+						regKey.Close();
+					}
 				}
 			}
 			set

@@ -39,19 +39,21 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 		/// <returns></returns>
 		protected bool IsHKEYCUValueEnabled(string key, string checkVal)
 		{
-			RegistryKey rk = Registry.CurrentUser.OpenSubKey(key);
-			if (rk == null)
+			using (RegistryKey rk = Registry.CurrentUser.OpenSubKey(key))
 			{
+				if (rk == null)
+				{
+					return false;
+				}
+
+				// If the value exists and is non-zero then return true, otherwise false.
+				int currentVal = (int)rk.GetValue(checkVal, 0);
+				if (currentVal != 0)
+				{
+					return true;
+				}
 				return false;
 			}
-
-			// If the value exists and is non-zero then return true, otherwise false.
-			int currentVal = (int)rk.GetValue(checkVal, 0);
-			if (currentVal != 0)
-			{
-				return true;
-			}
-			return false;
 		}
 
 		/// <summary>
@@ -62,9 +64,11 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 		/// <param name="theVal"></param>
 		protected void SetHkeyCUValue(string key, string checkVal, int theVal)
 		{
-			// Open the key for writing.
-			RegistryKey rk = Registry.CurrentUser.OpenSubKey(key, true);
-			rk.SetValue(checkVal, theVal);
+			// Open the key for writing, creating it if Word has not yet.
+			using (RegistryKey rk = Registry.CurrentUser.CreateSubKey(key))
+			{
+				rk.SetValue(checkVal, theVal);
+			}
 		}
 
 		/// <summary>

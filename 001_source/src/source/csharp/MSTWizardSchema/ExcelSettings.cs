@@ -70,6 +70,10 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 						if (waitForAppToQuit)
 							WaitForProcessToQuit();
 					}
+					else
+					{
+						NAR(_app);
+					}
 				}
 				finally
 				{				

@@ -212,8 +212,10 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 					startInfo.UseShellExecute=false;
 					startInfo.WorkingDirectory=path;
 					startInfo.CreateNoWindow=false;			
-					System.Diagnostics.Process proc = System.Diagnostics.Process.Start(startInfo);								
-					proc.WaitForExit();
+					using (System.Diagnostics.Process proc = System.Diagnostics.Process.Start(startInfo))
+					{
+						proc.WaitForExit();
+					}
 				}
 				catch (System.Exception re)
 				{

@@ -50,6 +50,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 				RegistryKey recJect = parentKey.OpenSubKey(name);
 
 				Recognizer re = RecognizerFactory.GetRecognizer(recJect);							
+				recJect.Close();
 				
 				Recognizer alreadyExists=null;
 				if((alreadyExists = AlreadyExists(re))!=null)

@@ -22,7 +22,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 
 		public void Write(string Key, string Value)
 		{
-			_properties.Add(Key,Value);
+			_properties[Key] = Value;
 		}
 
 		public string get_KeyFromIndex(int Index)
