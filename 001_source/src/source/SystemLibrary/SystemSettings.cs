@@ -159,9 +159,6 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 
 					// Retrieve underline color value; if not found or invalid, use default.
 					color = (int)regKey.GetValue("SmartTagUnderlineColor", 0xC600C6);
-
-					// Close the registry key.
-					regKey.Close();
 					return color;
 				}
 				catch (System.Exception)
@@ -171,6 +168,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 				}
 				finally
 				{
+					// Close the registry key.
 					if (regKey != null)
 					{
 						regKey.Close();
