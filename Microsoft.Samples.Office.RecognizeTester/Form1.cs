@@ -660,11 +660,11 @@ namespace Microsoft.Samples.Office.RecognizeTester
             {
                 r = this.DoRecognize(rec);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
                 // Handle Recognize/Recognize2 differently, in this case we should 
                 // inform the user that one call failed, but we will still attempt it even if the first call failed.
-                MessageBox.Show(this, $"While calling the Recognize method on the object {rec.ToString()}, a(n) {ex1.GetType().ToString()} exception occured with the message {ex1.Message}", "Recognize Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, $"While calling the Recognize method on the object {rec.ToString()}, a(n) {ex.GetType().ToString()} exception occured with the message {ex.Message}", "Recognize Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             if (r != null)
@@ -686,11 +686,11 @@ namespace Microsoft.Samples.Office.RecognizeTester
             {
                 MessageBox.Show(this, "The COM library (OZSmartTagToken.dll) is not registered and/or an attempt to register the library in the same directory as the application failed.  Please locate this DLL, register it (regsvr32) and re-attempt this operation.", "OZSmartTagToken Not Registered", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
                 // Handle Recognize/Recognize2 differently, in this case we should 
                 // inform the user that one call failed, but we will still attempt it even if the first call failed.
-                MessageBox.Show(this, $"While calling the Recognize2 method on the object {rec.ToString()}, a(n) {ex2.GetType().ToString()} exception occured with the message {ex2.Message}", "Recognize2 Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                MessageBox.Show(this, $"While calling the Recognize2 method on the object {rec.ToString()}, a(n) {ex.GetType().ToString()} exception occured with the message {ex.Message}", "Recognize2 Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
 
             if (r != null)
@@ -856,9 +856,9 @@ namespace Microsoft.Samples.Office.RecognizeTester
                         }
                     }
                 }
-                catch (Exception ex3)
+                catch (Exception ex)
                 {
-                    string msg = string.Format("An {0} exception occured with the message [{1}] while attempting to process the recognize request", ex3.GetType().ToString(), ex3.Message);
+                    string msg = string.Format("An {0} exception occured with the message [{1}] while attempting to process the recognize request", ex.GetType().ToString(), ex.Message);
                     MessageBox.Show(this, msg, "Unhandled Exception", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 }
             }

@@ -47,10 +47,10 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 			string[] names = parentKey.GetSubKeyNames();
 			foreach (string name in names)
 			{				
-				RegistryKey recJect = parentKey.OpenSubKey(name);
+				RegistryKey recognizerKey = parentKey.OpenSubKey(name);
 
-				Recognizer re = RecognizerFactory.GetRecognizer(recJect);							
-				recJect.Close();
+				Recognizer re = RecognizerFactory.GetRecognizer(recognizerKey);							
+				recognizerKey.Close();
 				
 				Recognizer alreadyExists=null;
 				if((alreadyExists = AlreadyExists(re))!=null)

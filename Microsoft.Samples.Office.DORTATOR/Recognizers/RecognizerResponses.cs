@@ -47,12 +47,12 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 				if (index < 0 ||
 					index >= List.Count)
 					throw new IndexOutOfRangeException();
-				RecognizerResponse smip = null;
+				RecognizerResponse response = null;
 
 				if (List[index] != null) 
-					smip = ((RecognizerResponse) List[index]);
+					response = ((RecognizerResponse) List[index]);
 
-				return smip;
+				return response;
 			}
 			set { 
 				if (index < 0 ||

@@ -129,9 +129,9 @@ namespace Microsoft.Samples.Office.DORTATOR.SmartDocuments
 				{
 					WalkSchemas(schemaLibraryKey);
 				}
-				using (RegistryKey schemaLibraryKey1 = Registry.CurrentUser.OpenSubKey(SchemaLibraryPath, false))
+				using (RegistryKey userSchemaLibraryKey = Registry.CurrentUser.OpenSubKey(SchemaLibraryPath, false))
 				{
-					WalkSchemas(schemaLibraryKey1);
+					WalkSchemas(userSchemaLibraryKey);
 				}
 			}
 			catch (System.Exception problem)
