@@ -499,14 +499,12 @@ namespace Microsoft.Samples.Office.RecognizeTester
                 return null;
             }
 
-            RecognizerResponses ret = rec.Recognize2(txtTextToRecognize.Text, ((IFTypeAdapter)cmbTextPassedType.SelectedItem).Type);
-            return ret;
+            return rec.Recognize2(txtTextToRecognize.Text, ((IFTypeAdapter)cmbTextPassedType.SelectedItem).Type);
         }
 
         private RecognizerResponses DoRecognize(Recognizer rec)
         {
-            RecognizerResponses ret = rec.Recognize(txtTextToRecognize.Text, ((IFTypeAdapter)cmbTextPassedType.SelectedItem).Type);
-            return ret;
+            return rec.Recognize(txtTextToRecognize.Text, ((IFTypeAdapter)cmbTextPassedType.SelectedItem).Type);
         }
 
         protected DataSet CreateEmtpyDataSet()
@@ -534,8 +532,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
 
             try
             {
-                string ret = sourceText.Substring((int)r.Start - 1, (int)r.Length);
-                return ret;
+                return sourceText.Substring((int)r.Start - 1, (int)r.Length);
             }
             catch (Exception)
             {
@@ -580,7 +577,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
         public void BestFitColumn(DataGrid grid, string tableStyleName, int col, int rowCount)
         {
             // 75 is the default for grid cells
-            float maxSize = (float)75;
+            float maxSize = 75;
             Graphics g;
             SizeF measureSize;
             string cellText;
@@ -620,7 +617,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
                     int count = rs.Count;
                     for (int i = 0; i < count; i++)
                     {
-                        RecognizerResponse r = rs[i] as RecognizerResponse;
+                        RecognizerResponse r = rs[i];
                         string[] row = GetNewRow();
                         row[0] = rs.RecognizerName;
                         row[1] = r.TagName;
@@ -714,7 +711,7 @@ namespace Microsoft.Samples.Office.RecognizeTester
             }
             catch (FileNotFoundException fnfe)
             {
-                string cause = string.Empty; ;
+                string cause = string.Empty;
                 string title = "Missing Dependency";
                 
                 // Office Primary Interop Assembly is introduced in Office 2003 to do early binding into the object model

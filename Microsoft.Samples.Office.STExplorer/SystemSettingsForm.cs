@@ -373,8 +373,7 @@ namespace Microsoft.Samples.Office.STExplorer
 			try
 			{
 				ObjectHandle o = _loadingDomain.CreateInstance("mstdsl", objectName);
-				object obj = o.Unwrap();
-				return obj;
+				return o.Unwrap();
 			}
 			catch (Exception e)
 			{

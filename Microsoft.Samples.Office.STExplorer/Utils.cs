@@ -10,11 +10,8 @@ namespace Microsoft.Samples.Office.STExplorer {
       
       public static void ShowErrorNotification(Form theForm, Exception exc, string actionDescription) {
          try {
-            string text;
-            string caption;
-            text = String.Format("While {0} an {1} exception was caught with the following message: {2}\n\n{3}", actionDescription, exc.GetType().ToString(), exc.Message, exc.StackTrace);
-            caption = "Unexpected Exception";
-            MessageBox.Show(theForm, text, caption, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+            string text = String.Format("While {0} an {1} exception was caught with the following message: {2}\n\n{3}", actionDescription, exc.GetType().ToString(), exc.Message, exc.StackTrace);
+            MessageBox.Show(theForm, text, "Unexpected Exception", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
          }
          catch (Exception ) {
          }

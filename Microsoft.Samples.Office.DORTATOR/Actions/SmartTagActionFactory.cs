@@ -14,7 +14,6 @@ namespace Microsoft.Samples.Office.DORTATOR.Actions
 
             foreach (Action act in _actions)
             {
-                tmp = null;
                 if ((tmp = act.CanHandle(key)) != null)
                     return tmp;
             }

@@ -591,9 +591,8 @@ namespace Microsoft.Samples.Office.DORTATOR.Actions
             ISmartTagAction2 act = _loadedObject as ISmartTagAction2;
             if (act != null)
             {
-                string rtn = act.get_VerbCaptionFromID2(VerbID, _applicationName, _localeID, 
+                return act.get_VerbCaptionFromID2(VerbID, _applicationName, _localeID, 
                     properties, String.Empty, String.Empty, null);
-                return rtn;
             }
             else
             {

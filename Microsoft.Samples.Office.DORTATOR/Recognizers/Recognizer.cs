@@ -247,11 +247,11 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 					ISmartTagTokenProperties props = new SmartTagProperties();
 					
 					tok.Build(mtch.Value,mtch.Index+1,mtch.Length,ref props);
-					ISmartTagToken itok=(ISmartTagToken) tok;
+					ISmartTagToken itok=tok;
 					list.Add(ref itok);
 				}
 				this.AddEmailAddressTokens(list,inputText);
-				loadedRecog.Recognize2(inputText,type,_localeID,(ISmartTagRecognizerSite2)site,_applicationName,(ISmartTagTokenList) list);
+				loadedRecog.Recognize2(inputText,type,_localeID,site,_applicationName,list);
 				
 				RecognizerResponses rr = site.Responses;
 				rr.RecognizerName=ToString();
@@ -275,7 +275,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 				ISmartTagTokenProperties props = new SmartTagProperties();
 					
 				tok.Build(mtch.Value,mtch.Index+1,mtch.Length,ref props);
-				ISmartTagToken itok=(ISmartTagToken) tok;
+				ISmartTagToken itok=tok;
 				list.Add(ref itok);
 			}
 		}
@@ -307,7 +307,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 			ISmartTagRecognizer loadedRecog = _loadedObject as ISmartTagRecognizer;
 
 			SmartTagRecognizerSite site = new SmartTagRecognizerSite();
-			loadedRecog.Recognize(inputText,type,_localeID,(ISmartTagRecognizerSite) site);			
+			loadedRecog.Recognize(inputText,type,_localeID,site);			
 			RecognizerResponses rr = site.Responses;
 			rr.RecognizerName=ToString();
 			return rr;
@@ -447,8 +447,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
                 }
 				try
 				{
-					string temp= loadedRecog.get_SmartTagName(nameIndex);
-					return temp;
+					return loadedRecog.get_SmartTagName(nameIndex);
 				}
 				catch (Exception e)
 				{
@@ -473,8 +472,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Recognizers
 				{
 					try
 					{
-						string temp = loadedRecog.get_SmartTagDownloadURL(_localeID);
-						return temp;
+						return loadedRecog.get_SmartTagDownloadURL(_localeID);
 					}
 					catch (Exception e)
 					{

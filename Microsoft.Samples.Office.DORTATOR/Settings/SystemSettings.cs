@@ -54,8 +54,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 					{
 						return String.Empty;
 					}
-					string title = (string)(rk.GetValue("CheckForNewSmartTags", String.Empty));
-					return title;
+					return (string)rk.GetValue("CheckForNewSmartTags", String.Empty);
 				}
 				finally
 				{
@@ -104,8 +103,7 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 					{
 						return String.Empty;
 					}
-					string title = (string)(rk.GetValue("CheckForNewActions", String.Empty));
-					return title;
+					return (string)rk.GetValue("CheckForNewActions", String.Empty);
 				}
 				finally
 				{
@@ -151,15 +149,13 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 			get
 			{
 				RegistryKey regKey = null;
-				int color;
 				try
 				{
 					// Open the Proofing Tools REGISTRY KEY.
 					regKey = Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Shared Tools\Proofing Tools", false);
 
 					// Retrieve underline color value; if not found or invalid, use default.
-					color = (int)regKey.GetValue("SmartTagUnderlineColor", 0xC600C6);
-					return color;
+					return (int)regKey.GetValue("SmartTagUnderlineColor", 0xC600C6);
 				}
 				catch (System.Exception)
 				{

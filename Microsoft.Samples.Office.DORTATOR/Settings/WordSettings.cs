@@ -230,14 +230,12 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 		{
 			get
 			{
-				Word.Document doc = null;
-				doc = GetNormalTemplate();
+				Word.Document doc = GetNormalTemplate();
 				return doc.EmbedSmartTags;
 			}
 			set
 			{
-				Word.Document doc = null;
-				doc = GetNormalTemplate();
+				Word.Document doc = GetNormalTemplate();
 				doc.EmbedSmartTags = value;
 				doc.Save();
 			}
@@ -250,14 +248,12 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 		{
 			get
 			{
-				Word.Document doc = null;
-				doc = GetNormalTemplate();
+				Word.Document doc = GetNormalTemplate();
 				return doc.SmartTagsAsXMLProps;
 			}
 			set
 			{
-				Word.Document doc = null;
-				doc = GetNormalTemplate();
+				Word.Document doc = GetNormalTemplate();
 				doc.SmartTagsAsXMLProps = value;
 				doc.Save();
 			}
@@ -281,12 +277,9 @@ namespace Microsoft.Samples.Office.DORTATOR.Settings
 			}
 
 			// Open the template, hold it's name so we can close it later, and then reference it directly.
-			Microsoft.Office.Interop.Word.Document returnVal;
-			
-			returnVal = _app.NormalTemplate.OpenAsDocument();
+			Microsoft.Office.Interop.Word.Document returnVal = _app.NormalTemplate.OpenAsDocument();
 
 			// Opening the template adds an MRU entry - we'll hold the MRU entry and remove it manually.
-			string doc = _app.RecentFiles[1].Name;
 			_app.RecentFiles[1].Delete();
 
 			_normalTemplate = returnVal;
